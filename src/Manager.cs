@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Vectrosity;
 
 /// <summary>
-/// Update only compares the screen height with the stored value, so a change in width alone does
-/// not trigger ChangeRes.
+/// Update compares the screen width and height with the stored values, so a change in either
+/// triggers ChangeRes.
 /// </summary>
 [System.Serializable]
 public class Manager : MonoBehaviour{
@@ -130,7 +130,7 @@ public class Manager : MonoBehaviour{
 	}
 	public bool fattaUnaPartita;
 	public virtual void Update() {
-		if (Screen.height != oldScreenHeight) ChangeRes();
+		if (Screen.height != oldScreenHeight || Screen.width != oldScreenWidth) ChangeRes();
 	}
 	
 	public virtual void ChangeRes() {

@@ -237,8 +237,8 @@ public class PlayerMove : MonoBehaviour
         else
             direction *= 5 * joystickPos.x;
 
-        // Forward is taken from the negated Z of the transformed direction.
-        moveAmount = -direction.z;
+        // Forward is the part of the transformed direction along the tank's own heading.
+        moveAmount = Vector3.Dot(direction, myTransform.forward);
         rotateAmount = rotateTouchPad.position.x;
 
 
