@@ -26,9 +26,13 @@ namespace UnityEngine
 
 		internal class InvokeEntry { public MonoBehaviour owner; public string methodName; public double time; public float rate; }
 
-		// Builds the scene; its objects wake once the build is done, in creation order.
+		// Replaces the scene with a new build; its objects wake once the build is done, in
+		// creation order.
 		public static void Load(Action build)
 		{
+			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+			coroutines.Clear(); invokes.Clear(); destroys.Clear();
+			Physics.Reset();
 			buildScene = build;
 			holdAwake++;
 			build();
@@ -79,9 +83,6 @@ namespace UnityEngine
 			if (levelToLoad >= 0)
 			{
 				levelToLoad = -1;
-				foreach (GameObject go in objects.ToArray()) DestroyNow(go);
-				coroutines.Clear(); invokes.Clear(); destroys.Clear();
-				Physics.Reset();
 				Load(buildScene);
 			}
 		}
