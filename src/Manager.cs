@@ -305,7 +305,8 @@ public class Manager : MonoBehaviour{
 			CancelInvoke("CheckEnemies");
 			playerScript.DestroySelf();
 			
-			foreach (Transform o in objects) {
+			// A copy is walked, because DestroySelf(true) clears its slot in objects at once.
+			foreach (Transform o in objects.ToArray()) {
 				if (o) {
 					if (o.name == "Saucer" ||o.name == "Enemy" || o.name == "SuperEnemy") {
 						o.SendMessage("DestroySelf", true);
