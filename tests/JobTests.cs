@@ -54,8 +54,8 @@ public class JobTests
 			Game.Touch();
 			Assert.True(Vector3.Dot(Game.Player.position - new Vector3(0, 2.3f, 0), Game.Player.forward) > 10);
 		}
-		float mountains = Manager.mountainLine.vectorObject.transform.position.x;
 		Game.Touch(new Vector2(760, 100));
+		float mountains = Manager.mountainLine.vectorObject.transform.position.x;
 		Game.Wait(0.5f);
 		Game.Touch();
 		Assert.True(Game.Player.eulerAngles.y > 90);

@@ -13,9 +13,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float pitch = 1, volume = 1, minDistance = 1, maxDistance = 500;
 		public bool loop;
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 

@@ -232,7 +232,6 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-		public static bool GetMouseButton(int button) { return button == 0 && touches.Count > 0; }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key.ToString()); }
 		public static bool GetButtonDown(string name) { return pressed.Contains(name); }
 	}

@@ -80,7 +80,9 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+#pragma warning disable SYSLIB0050
 					if ((f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+#pragma warning restore SYSLIB0050
 					object v = f.GetValue(from);
 					if (v is Object o && map.TryGetValue(o, out Object mapped)) v = mapped;
 					f.SetValue(to, v);
