@@ -113,7 +113,8 @@ public static class Scene
 	{
 		GameObject go = new GameObject(name, components);
 		go.active = false;
-		if (go.rigidbody != null) go.rigidbody.useGravity = name == "TankPart";
+		// Only the tank parts fall; the other bodies move themselves.
+		if (go.rigidbody != null) go.rigidbody.useGravity = go.GetComponent(typeof(TankPart)) != null;
 		return go;
 	}
 
