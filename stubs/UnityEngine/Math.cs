@@ -137,16 +137,6 @@ namespace UnityEngine
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 		public float this[int row, int column]
 		{
-			get
-			{
-				switch (row * 4 + column)
-				{
-					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
-					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
-					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
-					case 12: return m30; case 13: return m31; case 14: return m32; default: return m33;
-				}
-			}
 			set
 			{
 				switch (row * 4 + column)
@@ -199,14 +189,9 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static int currentSeed = Environment.TickCount;
-		static System.Random generator = new System.Random(currentSeed);
+		static System.Random generator = new System.Random();
 		// Setting the seed restarts the sequence, so the same seed gives the same values again.
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { currentSeed = value; generator = new System.Random(value); }
-		}
+		public static int seed { set { generator = new System.Random(value); } }
 		public static float value { get { return (float)(generator.Next(0, 16777217) / 16777216.0); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }

@@ -23,8 +23,8 @@ namespace Vectrosity
 
 		public GameObject vectorObject;
 		public Vector2[] points2;
-		public Vector3[] points3;
-		public Color[] colors;
+		internal Vector3[] points3;
+		internal Color[] colors;
 		public int depth;
 		internal string text;
 		internal Transform drawTransform;
