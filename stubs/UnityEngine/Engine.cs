@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
-		internal static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
 		internal static int holdAwake;
 		internal static double time, realTime, fixedTime;
 		internal static float deltaTime;
