@@ -50,7 +50,7 @@ public class UI : MonoBehaviour
 
 	public virtual void StartUp ()
 	{
-		highscore = PlayerPrefs.GetInt ("HighScore", 0);	// Load the high score (as saved in OnApplicationQuit)
+		highscore = PlayerPrefs.GetInt ("HighScore", 0);	// Load the high score (as saved when beaten and in OnApplicationQuit)
 		myCam = camera;							// Store this camera, as used for determining where to draw the lines
 		// Layout for 60 points: rectangles at 0–7 and 8–15, radar gap segments at 16–19, circle
 		// from 20. The circle uses 40 points because a discrete line needs two points per segment,
@@ -248,6 +248,7 @@ public class UI : MonoBehaviour
 			score = 0;			// If the score overflows, reset it back to 0.  Well played, sir
 		if (score > highscore) {			// Write a high score line if it's beat
 			highscore = score;
+			PlayerPrefs.SetInt ("HighScore", highscore);	// Store it at once, so a level reload reads it
 			// SendMessage requires a receiver by default, so some component on this object must
 			// have setRanking.
 			gameObject.SendMessage ("setRanking", highscore);

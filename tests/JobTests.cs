@@ -161,7 +161,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void NewHighScoreGoesToRankingIsSavedOnQuitAndReadAtStart()
+	public void NewHighScoreGoesToRankingIsKeptAfterTheGameAndReadAtStart()
 	{
 		Game.Play();
 		string log = Game.Log(() => UI.use.AddToScore(30000));
@@ -169,6 +169,11 @@ public class JobTests
 		Assert.Contains("\"score   30000\"", Game.Line("Score"));
 		Assert.Contains("\"high score   30000\"", Game.Line("Highscore"));
 		Assert.Equal(4, Manager.lives);
+		Manager.lives = 1;
+		Manager.use.StartCoroutine(Manager.use.PlayerHit(Game.Player.position));
+		Game.Wait(5);
+		Assert.Contains("\"Tap to start\"", Game.Line("Chars2"));
+		Assert.Contains("\"high score   30000\"", Game.Line("Highscore"));
 		Engine.Quit();
 		Game.Load(false);
 		Game.Wait(0.1f);
