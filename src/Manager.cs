@@ -559,6 +559,7 @@ public class Manager : MonoBehaviour{
 		newSource.volume = MathS.SuperLerp(1, 0.1f, 0, playerViewDistance, Vector3.Distance(playerTransform.position, position));
 		newSource.minDistance = 990;
 		newSource.maxDistance = 1000;
+		newSource.Play();
 		Destroy(newSource.gameObject, clip.length);
 	}
 	

@@ -17,6 +17,7 @@ public class PlayerMove : MonoBehaviour
     private Transform myTransform;
     private Rigidbody myRigidbody;
     private bool canFire = true;
+    private bool reloading;
     private RaycastHit hit;
     private bool enemyInSights;
     private Transform mountainTransform;
@@ -198,11 +199,11 @@ public class PlayerMove : MonoBehaviour
 
         bool temp2 = true;
 
-        // Firing is blocked while the stored touch flag is true.
+        // Firing is blocked while the stored touch flag is true, and for fireDelay after a shot.
         if (PlayerPrefsX.GetBool("isTouching") == temp2)
             canFire = false;
         else
-            canFire = true;
+            canFire = !reloading;
         if (Manager.playerHit) return;
         float rotateAmount;
 		rotateAmount = 0.0f;
@@ -290,8 +291,10 @@ public class PlayerMove : MonoBehaviour
         ((ShellControl)shell.GetComponent(typeof(ShellControl))).firedBy = "Player";
         // canFire stays false for fireDelay while the reticle blinks.
         canFire = false;
+        reloading = true;
         UI.use.StartCoroutine("BlinkReticle");
         yield return new WaitForSeconds(fireDelay);
+        reloading = false;
         canFire = true;
         UI.use.StopCoroutine("BlinkReticle");
         if (!Manager.playerHit) UI.use.SetReticlePositions(0);

@@ -80,7 +80,7 @@ public class SaucerControl : MonoBehaviour
 	public virtual void Update()
 	{
 		if (isDestroyed || !Manager.playerTransform) return;
-		if ((myTransform.position - Manager.playerTransform.position).sqrMagnitude > destroyDistance) StartCoroutine(DestroySelf(false));
+		if ((myTransform.position - Manager.playerTransform.position).sqrMagnitude > destroyDistance) { StartCoroutine(DestroySelf(false)); return; }
 		// Pins the height to the spawn height every frame, whatever the physics step moved.
 		float a = originalY;
 		Vector3 w = myTransform.position;
@@ -119,6 +119,8 @@ public class SaucerControl : MonoBehaviour
 
 	public virtual IEnumerator DestroySelf(bool immediate)
 	{
+		// Flagged first, so Update neither pins it back to its height nor starts this again.
+		isDestroyed = true;
 		// Moved far below the scene so it vanishes at once while the destroy waits.
 		myTransform.Translate(Vector3.up * -999f);
 		if (!immediate) yield return new WaitForSeconds(0.1f);

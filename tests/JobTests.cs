@@ -91,6 +91,13 @@ public class JobTests
 		Game.Wait(0.2f);
 		Assert.InRange(GameObject.Find("Shell(Clone)").transform.position.z, 25, 40);
 		Assert.Contains("line ReticleNormal color", Game.Line("ReticleNormal"));
+		Game.Press("Fire");
+		Game.Wait(0.1f);
+		Assert.Single(Manager.use.objects.FindAll(o => o && o.name == "Shell(Clone)"));
+		Game.Wait(3);
+		Game.Press("Fire");
+		Game.Wait(0.1f);
+		Assert.Equal(2, Manager.use.objects.FindAll(o => o && o.name == "Shell(Clone)").Count);
 	}
 
 	[Fact]
@@ -116,6 +123,7 @@ public class JobTests
 		Game.Press("Fire");
 		Game.Wait(0.5f);
 		Assert.Equal(1000 * alive, UI.use.score);
+		Assert.True(GameObject.Find("audio").audio.isPlaying);
 		Assert.Equal(7, System.Text.RegularExpressions.Regex.Matches(Game.Listing(), "object TankPart").Count);
 		Game.Wait(5);
 		Assert.DoesNotContain("TankPart", Game.Listing());

@@ -1,5 +1,6 @@
 // Plain stand-in for the Unity engine: audio, renderers, materials and text assets. Nothing is
-// drawn and no sound is played; only the members that are called.
+// drawn and no sound is played (a source only notes that it was started); only the members that
+// are called.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -13,8 +14,9 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float pitch = 1, volume = 1, minDistance = 1, maxDistance = 500;
 		public bool loop;
-		public void Play() { }
-		public void Stop() { }
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
