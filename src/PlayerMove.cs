@@ -91,18 +91,14 @@ public class PlayerMove : MonoBehaviour
         while(t < 1.0f)
         {
             t += Time.deltaTime * 4.0f;
-            var y = originalY + Mathf.PingPong(t, 0.5f);
             var position = myTransform.position;
-            var _positiony = y;
-            position.y = _positiony;
+            position.y = originalY + Mathf.PingPong(t, 0.5f);
             myTransform.position = position;
             yield return null;
         }
-        var _y = originalY;
-        var position__1 = myTransform.position;
-        var __positiony = _y;
-        position__1.y = __positiony;
-        myTransform.position = position__1;
+        var endPosition = myTransform.position;
+        endPosition.y = originalY;
+        myTransform.position = endPosition;
     }
 
     public virtual void OnCollisionExit()
@@ -158,37 +154,29 @@ public class PlayerMove : MonoBehaviour
             // same way so the scene looks continuous.
             if (myTransform.position.x > playerFieldSize)
             {
-                var x = myTransform.position.x - playerFieldSize * 2;
                 var position = myTransform.position;
-                var _positionx = x;
-                position.x = _positionx;
+                position.x -= playerFieldSize * 2;
                 myTransform.position = position;
                 Manager.use.MoveObjects(Vector3.right * (-playerFieldSize * 2));
             }
             else if (myTransform.position.x < -playerFieldSize)
             {
-                var x2 = myTransform.position.x + playerFieldSize * 2;
-                var position2 = myTransform.position;
-                var _positionx__1 = x2;
-                position2.x = _positionx__1;
-                myTransform.position = position2;
+                var position = myTransform.position;
+                position.x += playerFieldSize * 2;
+                myTransform.position = position;
                 Manager.use.MoveObjects(Vector3.right * (playerFieldSize * 2));
             } if (myTransform.position.z > playerFieldSize)
             {
-                var z = myTransform.position.z - playerFieldSize * 2;
-                var position3 = myTransform.position;
-                var _positionz = z;
-                position3.z = _positionz;
-                myTransform.position = position3;
+                var position = myTransform.position;
+                position.z -= playerFieldSize * 2;
+                myTransform.position = position;
                 Manager.use.MoveObjects(Vector3.forward * (-playerFieldSize * 2));
             }
             else if (myTransform.position.z < -playerFieldSize)
             {
-                var z2 = myTransform.position.z + playerFieldSize * 2;
-                var position4 = myTransform.position;
-                var _positionz__1 = z2;
-                position4.z = _positionz__1;
-                myTransform.position = position4;
+                var position = myTransform.position;
+                position.z += playerFieldSize * 2;
+                myTransform.position = position;
                 Manager.use.MoveObjects(Vector3.forward * (playerFieldSize * 2));
             }
         }
@@ -196,21 +184,16 @@ public class PlayerMove : MonoBehaviour
 
     public virtual void Update()
     {
-
-        bool temp2 = true;
-
         // Firing is blocked while the stored touch flag is true, and for fireDelay after a shot.
-        if (PlayerPrefsX.GetBool("isTouching") == temp2)
+        if (PlayerPrefsX.GetBool("isTouching"))
             canFire = false;
         else
             canFire = !reloading;
         if (Manager.playerHit) return;
-        float rotateAmount;
-		rotateAmount = 0.0f;
+        float rotateAmount = 0.0f;
 
-		// This local shadows the field; the field is set from it below.
-		float moveAmount;
-		moveAmount = 0.0f;
+        // This local shadows the field; the field is set from it below.
+        float moveAmount = 0.0f;
 
         
         
@@ -272,10 +255,8 @@ public class PlayerMove : MonoBehaviour
         var mountain = mountainTransform.localPosition;
         mountain.x = position;
         mountainTransform.localPosition = mountain;
-        var x = MathS.SuperLerp(0.297f, -0.703f, 0, 360, myTransform.eulerAngles.y);
         var volcano = Manager.use.volcano.transform.localPosition;
-        var _volcanox = x;
-        volcano.x = _volcanox;
+        volcano.x = MathS.SuperLerp(0.297f, -0.703f, 0, 360, myTransform.eulerAngles.y);
         Manager.use.volcano.transform.localPosition = volcano;
     }
 
