@@ -18,15 +18,11 @@ public class ObstacleControl : MonoBehaviour
         // the drawn shape, e.g. height 2 with factor 1.5 becomes 3.
         var size = boxCollider.size.y * LineData.use.shapeSizeY[shapeNumber];
         var boxColliderSize = boxCollider.size;
-        var 
-            _boxColliderSizey = size;
-        boxColliderSize.y = _boxColliderSizey;
+        boxColliderSize.y = size;
         boxCollider.size = boxColliderSize;
         var center = boxCollider.center.y * LineData.use.shapeSizeY[shapeNumber];
         var boxColliderCenter = boxCollider.center;
-        var 
-            _boxColliderCentery = center;
-        boxColliderCenter.y = _boxColliderCentery;
+        boxColliderCenter.y = center;
         boxCollider.center = boxColliderCenter;
     }
 }
