@@ -34,7 +34,7 @@ public class SaucerControl : MonoBehaviour
 		originalY = myTransform.position.y;
 		objectNumber = Manager.use.ArrayAdd(myTransform, Manager.use.objects);
 		rotateScript = (ObjectRotate)GetComponentInChildren(typeof(ObjectRotate));
-		rotateScript.line = global::Vectrosity.VectorLine.MakeLine("Saucer", LineData.use.saucerPoints);
+		rotateScript.line = Vectrosity.VectorLine.MakeLine("Saucer", LineData.use.saucerPoints);
 		rotateScript.Startup();
 		// This local shadows the timer field, so the lifetime loop never touches the fade progress
 		// that FadeOut keeps in the field.
@@ -52,7 +52,7 @@ public class SaucerControl : MonoBehaviour
 				avoidScript.dontCheck = false;
 			}
 			Vector3 screenPoint;
-			if ((bool)playerCam)
+			if (playerCam)
 			{
 				screenPoint = playerCam.WorldToScreenPoint(myTransform.position);
 				// Once the lifetime is up, a saucer still in front of the camera and within the
@@ -82,10 +82,9 @@ public class SaucerControl : MonoBehaviour
 		if (isDestroyed || !Manager.playerTransform) return;
 		if ((myTransform.position - Manager.playerTransform.position).sqrMagnitude > destroyDistance) { StartCoroutine(DestroySelf(false)); return; }
 		// Pins the height to the spawn height every frame, whatever the physics step moved.
-		float a = originalY;
-		Vector3 w = myTransform.position;
-		w.y = a;
-		myTransform.position = w;
+		Vector3 position = myTransform.position;
+		position.y = originalY;
+		myTransform.position = position;
 	}
 
 	public virtual void FixedUpdate()
