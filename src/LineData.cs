@@ -58,7 +58,7 @@ public class LineData : UnityEngine.MonoBehaviour
 		// Reads exactly 4 obstacle shapes, so obstacles must hold at least 4 assets.
 		shapePoints = MultiDim.JaggedVector3(4);
 		var i = 0;
-		while (i < 4)
+		while (i < shapePoints.Length)
 		{
 			shapePoints[i] = Vectrosity.VectorLine.BytesToVector3Array(obstacles[i].bytes);
 			i++;
@@ -78,7 +78,7 @@ public class LineData : UnityEngine.MonoBehaviour
 		// throws here.
 		partPoints = MultiDim.JaggedVector3(7);
 		i = 0;
-		while (i < 7)
+		while (i < partPoints.Length)
 		{
 			partPoints[i] = Vectrosity.VectorLine.BytesToVector3Array(tankParts[i].bytes);
 			i++;
@@ -129,9 +129,5 @@ public class LineData : UnityEngine.MonoBehaviour
 			new UnityEngine.Vector2(32f, 30.2f),
 			new UnityEngine.Vector2(32f, 27.2f)
 		};
-	}
-
-	public virtual void Main()
-	{
 	}
 }

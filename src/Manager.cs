@@ -543,7 +543,7 @@ public class Manager : MonoBehaviour{
 	public virtual void MakeParticleExplosion(Transform thisTransform) {
 		PlayAudioClip(explosionSound2, thisTransform.position);
 		ParticleRenderer pRend = ((GameObject)Instantiate(explosionParticles, thisTransform.position + thisTransform.forward * 0.5f, Quaternion.identity)).GetComponent(typeof(ParticleRenderer)) as ParticleRenderer;
-		pRend.maxParticleSize = 1f/Screen.width * lineWidth * 2;;
+		pRend.maxParticleSize = 1f/Screen.width * lineWidth * 2;
 		pRend.material.SetColor("_TintColor", normalColor * 0.5f * VectorManager.GetBrightnessValue(thisTransform.position));
 		// Reading material makes an instance copy, which is destroyed here after 1.1 seconds.
 		Destroy(pRend.material, 1.1f);
@@ -757,8 +757,5 @@ public class Manager : MonoBehaviour{
         m[3, 0] = 0; m[3, 1] = 0; m[3, 2] = e; m[3, 3] = 0;
 
         return m;
-	}
-	
-	public virtual void Main() {
 	}
 }
