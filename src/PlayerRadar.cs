@@ -72,16 +72,14 @@ public class PlayerRadar : MonoBehaviour
 
     public virtual void RadarCheck()
     {
-        var i = 0;
         // Dots fade each check, e.g. 0.98 per 0.05 s tick.
-        for (; i < radarDotColors.Length; i++)
+        for (var i = 0; i < radarDotColors.Length; i++)
         {
             radarDotColors[i] = radarDotColors[i] * dotFadeRate;
         }
         if (Manager.playerTransform == null) dots.SetColors(radarDotColors); else
         {
-            var e = 0;
-            for (; e < Manager.use.enemies.Count; e++)
+            for (var e = 0; e < Manager.use.enemies.Count; e++)
             {
                 if (Manager.use.enemies[e] == null)
                 {
