@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// One test a job of the design's job list, through the host's scene and frames.
+// One test a job of the game, through the host's scene and frames.
 public class JobTests
 {
 	[Fact]
